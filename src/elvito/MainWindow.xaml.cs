@@ -25,7 +25,7 @@ namespace elvito
     /// <summary>
     /// Logika interakcji dla klasy MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Window
+    public partial class MainWindow : Window, INotifyPropertyChanged
     {
         /// <summary>
         /// Count of checked rows. 0 means the single-test view, and above 0 means the overlay.
