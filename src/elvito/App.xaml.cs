@@ -102,8 +102,7 @@ namespace elvito
             {
                 // First argument could be a .stslc filename - so try loading it
                 string TmpArg = e.Args[0];
-                // The match is case-sensitive, so a name ending in ".STSLC" is not loaded.
-                if (TmpArg.EndsWith(".stslc") || (TmpArg.EndsWith(".stslc")))
+                if (TmpArg.EndsWith(".stslc") || (TmpArg.EndsWith(".STSLC")))
                 {
                     MainWindow._path = TmpArg;
                     // Keeps only the text after the last backslash, so "C:\data\run1.stslc"
