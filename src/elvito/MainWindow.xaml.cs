@@ -182,16 +182,18 @@ namespace elvito
             Grid.SetRow(img, 1);
             data1.Children.Add(img);
 
-            // PrintedPages counts result rows placed so far, not pages.
+            // PrintedPages counts result rows placed so far, not pages. NextRow is the list
+            // position where the next page's rows start.
             Grid ResultTable;
+            int NextRow = 0;
             if (NumberOfBatchItems > 20)
             {
-                ResultTable = PrintFunctions.PrintResults(new Thickness(48, 20, 48, 0), 0, 20);
+                ResultTable = PrintFunctions.PrintResults(new Thickness(48, 20, 48, 0), ref NextRow, 20);
                 PrintedPages = 20;
             }
             else
             {
-                ResultTable = PrintFunctions.PrintResults(new Thickness(48, 20, 48, 0), 0, NumberOfBatchItems);
+                ResultTable = PrintFunctions.PrintResults(new Thickness(48, 20, 48, 0), ref NextRow, NumberOfBatchItems);
                 PrintedPages = NumberOfBatchItems;
             }
             Grid.SetRow(ResultTable, 2);
@@ -251,13 +253,13 @@ namespace elvito
                 {
                     // Later pages start the table 90 units down instead of 20, since there is no
                     // title or chart above it.
-                    ResultTable = PrintFunctions.PrintResults(new Thickness(48, 90, 48, 0), PrintedPages, 50);
+                    ResultTable = PrintFunctions.PrintResults(new Thickness(48, 90, 48, 0), ref NextRow, 50);
                     PrintedPages = PrintedPages + 50;
                     firstFixedPage2.Children.Add(ResultTable);
                 }
                 else
                 {
-                    ResultTable = PrintFunctions.PrintResults(new Thickness(48, 90, 48, 0), PrintedPages, NumberOfBatchItems - PrintedPages);
+                    ResultTable = PrintFunctions.PrintResults(new Thickness(48, 90, 48, 0), ref NextRow, NumberOfBatchItems - PrintedPages);
                     PrintedPages = NumberOfBatchItems;
 
                     firstFixedPage2.Children.Add(ResultTable);

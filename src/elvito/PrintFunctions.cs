@@ -484,7 +484,7 @@ namespace elvito
         /// Builds one page of the results table. The margin is supplied by the caller, so the table
         /// can start lower on the first page below the batch details.
         /// </summary>
-        public static Grid PrintResults(Thickness AbsMargin, int startindex, int printlength)
+        public static Grid PrintResults(Thickness AbsMargin, ref int startindex, int printlength)
         {
             Grid results = new Grid();
             results.Margin = AbsMargin;
@@ -519,14 +519,14 @@ namespace elvito
             int headColumnCounter = 0;
             int headRowCounter = 0;
 
-            // Column 0 of the on-screen grid is skipped. Only grid columns 1 to 4 and 10 to 12
+            // Column 0 of the on-screen grid is skipped. Only grid columns 1 to 3 and 7 to 10
             // with a non-empty header are printed, in that order.
             for (int i = 1; i < MainWindow.Instance.dataGrid.Columns.Count; i++)
             {
                 DataGridColumn gridcolumn = new DataGridTextColumn();
                 gridcolumn = MainWindow.Instance.dataGrid.Columns[i];
 
-                if (!gridcolumn.Header.Equals("") && ((i < 5) || ((i > 9) && (i < 13))))
+                if (!gridcolumn.Header.Equals("") && ((i < 4) || ((i > 6) && (i < 11))))
                 {
                     headerText = gridcolumn.Header.ToString();
 
@@ -541,13 +541,13 @@ namespace elvito
                     header.VerticalAlignment = VerticalAlignment.Center;
                     header.TextAlignment = TextAlignment.Center;
                     header.Text = headerText;
-                    // Grid columns 4 and 10 take the first unit and columns 11 and 12 take the
+                    // Grid columns 7 and 8 take the first unit and columns 9 and 10 take the
                     // second unit. The unit labels' current content is read at print time.
-                    if( (i == 4) || (i == 10))
+                    if( (i == 7) || (i == 8))
                     {
                         header.Text = header.Text + "\n" + "[" + MainWindow.Instance.label_unit1.Content + "]";
                     }
-                    if ((i == 11) || (i == 12))
+                    if ((i == 9) || (i == 10))
                     {
                         header.Text = header.Text + "\n" + "[" + MainWindow.Instance.label_unit2.Content + "]";
                     }
@@ -607,7 +607,8 @@ namespace elvito
 
             // printlength counts only checked rows. An unchecked row shifts startindex on by one
             // without using up a slot. The list therefore needs at least printlength checked rows
-            // from startindex onward, or indexing runs past its end.
+            // from startindex onward, or indexing runs past its end. On return startindex is the
+            // list position after the last printed row, where the next page starts.
             for (int k = 0; k < (printlength); k++)
             {
                 var dataRow = finalGrid[startindex + k];
@@ -714,6 +715,7 @@ namespace elvito
                 // for rows that are printed.
                 headRowCounter++;
             }
+            startindex += printlength;
             return results;
         }
     }
