@@ -405,6 +405,39 @@ namespace elvito
                 exportDataPoints(_Measures[_rowId],saveFileDialog);
             }
         }
+        /// <summary>
+        /// Writes the statistics report of the checked tests, or of the test shown when none is
+        /// checked, to a new temporary file and opens it. The setup filter keeps the checked tests
+        /// to one device, mode, unit and set of limits, so the first one gives them.
+        /// </summary>
+        private void buttonStat_Click(object sender, RoutedEventArgs e)
+        {
+            List<ReadedData> list = new List<ReadedData>();
+            for (int i = 0; i < _Measures.Count; ++i)
+            {
+                if (_gridList[i].CheckBox)
+                    list.Add(_Measures[i]);
+            }
+            if (list.Count == 0)
+                list.Add(_Measures[_rowId]);
+
+            // A limit that fails to parse counts as 0, as in display().
+            double.TryParse(list[0].lower, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _statLsl);
+            double.TryParse(list[0].upper, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _statUsl);
+            _statDev = list[0].device;
+            _statMode = list[0].mode;
+            _statCh2Selected = list[0].ch2selected == "1";
+
+            _tempFile = CreateTmpFile();
+            calcStat(list);
+            printCalculatedRep(_tempFile, list);
+            try
+            {
+                // A temporary file's extension has no program of its own.
+                Process.Start("notepad.exe", _tempFile);
+            }
+            catch { }
+        }
         private void buttonPrnt_Click(object sender, RoutedEventArgs e)
         {
             PrintDialog pd = new PrintDialog();
@@ -1125,12 +1158,12 @@ namespace elvito
                     if (_statCh2Selected)
                     {
                         // Both peaks are printed with three decimals.
-                        outFile.WriteLine("  " + num.ToString() + ":" + "\t" + Measure._id + "\t" + string.Format("{0:0.000}", Math.Round(double.Parse(Measure.max1_CH2, format), 3)).Replace(',', '.') + "\t" + string.Format("{0:0.000}", Math.Round(double.Parse(Measure.max2_CH2, format), 3)).Replace(',', '.'));
+                        outFile.WriteLine("  " + num.ToString() + ":" + "\t" + Measure._id + "\t" + string.Format("{0:0.000}", Math.Round(double.Parse(Measure.max1_CH2, format), 3)).Replace(',', '.') + "\t" + string.Format("{0:0.000}", Math.Round(!Measure.max2_CH2.Equals("") ? double.Parse(Measure.max2_CH2, format) : 0, 3)).Replace(',', '.'));
                         num++;
                     }
                     else
                     {
-                        outFile.WriteLine("  " + num.ToString() + ":" + "\t" + Measure._id + "\t" + string.Format("{0:0.000}", Math.Round(double.Parse(Measure.max1_CH1, format), 3)).Replace(',', '.') + "\t" + string.Format("{0:0.000}", Math.Round(double.Parse(Measure.max2_CH1, format), 3)).Replace(',', '.'));
+                        outFile.WriteLine("  " + num.ToString() + ":" + "\t" + Measure._id + "\t" + string.Format("{0:0.000}", Math.Round(double.Parse(Measure.max1_CH1, format), 3)).Replace(',', '.') + "\t" + string.Format("{0:0.000}", Math.Round(!Measure.max2_CH1.Equals("") ? double.Parse(Measure.max2_CH1, format) : 0, 3)).Replace(',', '.'));
                         num++;
                     }
                 }
