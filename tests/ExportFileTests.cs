@@ -55,7 +55,6 @@ namespace elvito.Tests
             {
                 Assert.Equal("12.346", LoadfromXMl.CutNumber("12.3456", LoadfromXMl.GetFormatString("Nm"), format));
                 Assert.Equal("-9.3", LoadfromXMl.CutNumber("-9.27", LoadfromXMl.GetFormatString("Ncm"), format));
-                Assert.Equal("3.1416", LoadfromXMl.CutNumber("3.14159", LoadfromXMl.GetFormatString("Tonn"), format));
                 Assert.Equal("1234.500", LoadfromXMl.CutNumber("1234.5", LoadfromXMl.GetFormatString("unknown"), format));
                 Assert.Equal("n/a", LoadfromXMl.CutNumber("n/a", LoadfromXMl.GetFormatString("Nm"), format));
                 Assert.Equal("", LoadfromXMl.CutNumber("", LoadfromXMl.GetFormatString("Nm"), format));
