@@ -90,8 +90,8 @@ namespace elvito
         /// <summary>
         /// Prints the checked tests as a report. The first page carries the title, property table,
         /// chart snapshot and up to 20 result rows, and later pages up to 50 rows each. With
-        /// nothing checked, the grid's selected row is checked and printed, so a row must be
-        /// selected.
+        /// nothing checked, the grid's selected row (or row 0) is checked through SelectRow and
+        /// printed.
         /// </summary>
         private void PrintBatch(PrintDialog pd)
         {
@@ -107,7 +107,11 @@ namespace elvito
             //If nothing to print than print selectetd one:
             if (NumberOfBatchItems == 0)
             {
-                _gridList[dataGrid.SelectedIndex].CheckBox = true;
+                if (dataGrid.SelectedIndex < 0)
+                {
+                    dataGrid.SelectedIndex = 0;
+                }
+                SelectRow(dataGrid.SelectedIndex, false);
                 NumberOfBatchItems = 1;
             }
 
@@ -486,9 +490,9 @@ namespace elvito
             Chart.Hoverable = value;
 
             if (value)
-                Chart.DataTooltip.Visibility = System.Windows.Visibility.Hidden;
-            else
                 Chart.DataTooltip.Visibility = System.Windows.Visibility.Visible;
+            else
+                Chart.DataTooltip.Visibility = System.Windows.Visibility.Hidden;
         }
 
         private void datagrid_row_doubleClicked(object sender, EventArgs e)
@@ -687,9 +691,9 @@ namespace elvito
                     bool select_started = false;
                     bool select_started2 = false;
                     // Walking up from the bottom, the lowest checked row starts the range, and
-                    // every unchecked row above it is checked until the next checked row. With row
-                    // 3 checked, a shift-click on row 7 checks rows 6, 5 and 4 and raises the
-                    // count by 3.
+                    // every unchecked row above it that the setup filter left enabled is checked
+                    // until the next checked row. With row 3 checked, a shift-click on row 7 checks
+                    // rows 6, 5 and 4 and raises the count by 3.
                     for (int i = _gridList.Count - 1; i >= 0; --i)
                     {
                         if (!select_started)
@@ -703,8 +707,11 @@ namespace elvito
                         {
                             if (!_gridList[i].CheckBox)
                             {
-                                _gridList[i].CheckBox = true;
-                                NumOfSelectedCells++;
+                                if (_gridList[i].IsRowEnabled)
+                                {
+                                    _gridList[i].CheckBox = true;
+                                    NumOfSelectedCells++;
+                                }
                             }
                             else
                             {
@@ -725,8 +732,11 @@ namespace elvito
                         {
                             if (!_gridList[i].CheckBox)
                             {
-                                _gridList[i].CheckBox = true;
-                                NumOfSelectedCells++;
+                                if (_gridList[i].IsRowEnabled)
+                                {
+                                    _gridList[i].CheckBox = true;
+                                    NumOfSelectedCells++;
+                                }
                             }
                             else
                             {
@@ -991,7 +1001,7 @@ namespace elvito
             set
             {
                 _fademessage = value;
-                OnPropertyChanged(_fademessage);
+                OnPropertyChanged("FadeMessage");
             }
         }
         public Visibility Invisible { get; private set; }
@@ -1107,9 +1117,10 @@ namespace elvito
         /// </summary>
         public void printCalculatedRep(string tmpFile, System.Collections.Generic.List<ReadedData> measures)
         {
+            StreamWriter outFile = null;
             try
             {
-                StreamWriter outFile = File.AppendText(tmpFile);
+                outFile = File.AppendText(tmpFile);
                 outFile.WriteLine("SmartLoadCell Test Report");
                 outFile.WriteLine(_statDev+"\n");
                 outFile.WriteLine("Calibration date:\t" + measures[0].cal_date);
@@ -1169,12 +1180,17 @@ namespace elvito
                 }
 
                 outFile.Flush();
-                outFile.Close();
                 System.Console.WriteLine("TEMP file updated.");
             }
             catch (Exception ex)
             {
                 System.Console.WriteLine("Error writing to TEMP file: " + ex.Message);
+            }
+            finally
+            {
+                // The file is closed also when writing fails part-way.
+                if (outFile != null)
+                    outFile.Close();
             }
         }
         private void CheckBox_Checked(object sender, RoutedEventArgs e)
@@ -1185,7 +1201,7 @@ namespace elvito
         private void DecimalValidationTextBox(object sender, TextCompositionEventArgs e)
         {
             Regex regex = new Regex("^[0-9]+([.][0-9]{1,2})?$");
-            e.Handled = regex.IsMatch(e.Text);
+            e.Handled = !regex.IsMatch(e.Text);
         }
 
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
