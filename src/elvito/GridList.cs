@@ -86,6 +86,9 @@ namespace elvito
                     // throws here instead of counting as a wrong table.
                     if (table.Name.Equals( "MEASURES"))
                     {
+                        // Set before the rows are read, so a table with no rows gives 0 and not
+                        // the previous file's count.
+                        MainWindow.Instance.rowNumber = table.Row.Count;
                         foreach (var row in table.Row)
                         {
                             var measure = new ReadedData();
@@ -216,9 +219,6 @@ namespace elvito
                             if (measure.max1_CH2 != "") measure.max1_CH2 = LoadfromXMl.CutNumber(measure.max1_CH2, LoadfromXMl.GetFormatString(measure.unit2), format);
 
                             if (measure.max2_CH2 != "") measure.max2_CH2 = LoadfromXMl.CutNumber(measure.max2_CH2, LoadfromXMl.GetFormatString(measure.unit2), format);
-                            // This sets the total row count of the table, so it holds the same
-                            // value on every pass.
-                            MainWindow.Instance.rowNumber = table.Row.Count;
                             Measures.Add(measure);
                         }
                     }
