@@ -109,7 +109,7 @@ namespace elvito
                                     measure.cal_date = "N/A";
                                 }
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 measure.cal_date = "N/A";
                             }
@@ -125,12 +125,12 @@ namespace elvito
                                         measure.set_date = "N/A";
                                     }
                                 }
-                                catch (Exception e)
+                                catch (Exception)
                                 {
                                     measure.set_date = "N/A";
                                 }
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 measure.set_date = "N/A";
                             }
@@ -153,7 +153,7 @@ namespace elvito
                             {
                                 measure.max2_CH1 = row.Col.First(x => x.Name == "max2").Text;
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 measure.max2_CH1 = "";
                             }
@@ -163,7 +163,7 @@ namespace elvito
                             {
                                 measure.max1_CH2 = row.Col.First(x => x.Name == "max1_2").Text;
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 measure.max1_CH2 = "";
                             }
@@ -172,7 +172,7 @@ namespace elvito
                             {
                                 measure.max2_CH2 = row.Col.First(x => x.Name == "max2_2").Text;
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 measure.max2_CH2 = "";
                             }
@@ -181,7 +181,7 @@ namespace elvito
                             {
                                 measure.unit2 = row.Col.First(x => x.Name == "unit2").Text;
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 measure.unit2 = "";
                             }
@@ -203,7 +203,7 @@ namespace elvito
                             {
                                 measure.data2 = row.Col.First(x => x.Name == "data2").Text;
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 measure.data2 = "";
                             }

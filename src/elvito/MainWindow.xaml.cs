@@ -177,9 +177,8 @@ namespace elvito
             Grid.SetRow(DeviceDataTable, 0);
 
             //Make chart image.
-            Image img = new Image();
             // The chart width leaves 48 units on each side, matching the image margin.
-            img = ConvertUIElementToImage(chartGrid, firstFixedPage.Width - 96);
+            Image img = ConvertUIElementToImage(chartGrid, firstFixedPage.Width - 96);
 
             //Add image
             img.Margin = new Thickness(48, 20, 48, 0);
@@ -289,7 +288,7 @@ namespace elvito
             double OriginalHeight = element.ActualHeight;
 
             //Calc propotion:
-            double Propotion = (double)OriginalWidth / OriginalHeight;
+            double Propotion = OriginalWidth / OriginalHeight;
 
             // The bitmap is Propotion times larger in pixels, and its DPI rises by the same
             // factor. Its layout size is therefore pageWidth by pageWidth / Propotion. A 400 x 300
@@ -656,7 +655,6 @@ namespace elvito
             }
             if (NumOfSelectedCells == 1)
             {
-                FirstSelectedMeasurement = new gridList();
                 FirstSelectedMeasurement = _gridList[selected_rowId];
                 // Rows that differ from the reference in calibration dates, device, frequency,
                 // mode, units or limits are hidden and disabled. This keeps overlays, prints and
@@ -1206,7 +1204,6 @@ namespace elvito
 
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            RadioButton rb = sender as RadioButton;
             _statCh2Selected = false;
         }
 

@@ -523,8 +523,7 @@ namespace elvito
             // with a non-empty header are printed, in that order.
             for (int i = 1; i < MainWindow.Instance.dataGrid.Columns.Count; i++)
             {
-                DataGridColumn gridcolumn = new DataGridTextColumn();
-                gridcolumn = MainWindow.Instance.dataGrid.Columns[i];
+                DataGridColumn gridcolumn = MainWindow.Instance.dataGrid.Columns[i];
 
                 if (!gridcolumn.Header.Equals("") && ((i < 4) || ((i > 6) && (i < 11))))
                 {
@@ -599,11 +598,9 @@ namespace elvito
 
 
             headRowCounter = 1;
-            var finalGrid = new List<gridList>();
-
             // Rows are read straight from the grid's item source, which must be a List of
             // gridList. Its order decides the print order.
-            finalGrid = (List<gridList>)MainWindow.Instance.dataGrid.ItemsSource;
+            var finalGrid = (List<gridList>)MainWindow.Instance.dataGrid.ItemsSource;
 
             // printlength counts only checked rows. An unchecked row shifts startindex on by one
             // without using up a slot. The list therefore needs at least printlength checked rows
@@ -613,7 +610,7 @@ namespace elvito
             {
                 var dataRow = finalGrid[startindex + k];
 
-                if (!(finalGrid[startindex + k].CheckBox))
+                if (!dataRow.CheckBox)
                 {
                     k--;
                     startindex++;
@@ -670,9 +667,7 @@ namespace elvito
                 dataID.FontSize = 9;
                 dataID.Foreground = new System.Windows.Media.SolidColorBrush(Colors.Black);
                 dataID.VerticalAlignment = VerticalAlignment.Center;
-                dataID.Margin = new Thickness(2);
                 dataID.Text = dataRow.Comment;
-                // This margin replaces the margin of 2 set above it.
                 dataID.Margin = new Thickness(5, 0, 5, 0);
                 Grid.SetRow(dataID, headRowCounter);
                 Grid.SetRow(dataIDBorder, headRowCounter);
