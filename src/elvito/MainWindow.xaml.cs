@@ -115,7 +115,7 @@ namespace elvito
                 NumberOfBatchItems = 1;
             }
 
-            int PrintedPages = 0;
+            int PrintedRows = 0;
             int NumOfPages = 1;
             // The first page holds up to 20 result rows under the title, property table and chart.
             // Each later page holds up to 50. For 75 items, (75 - 20) / 50 + 1 = 2.1, and adding
@@ -185,19 +185,19 @@ namespace elvito
             Grid.SetRow(img, 1);
             data1.Children.Add(img);
 
-            // PrintedPages counts result rows placed so far, not pages. NextRow is the list
+            // PrintedRows counts result rows placed so far. NextRow is the list
             // position where the next page's rows start.
             Grid ResultTable;
             int NextRow = 0;
             if (NumberOfBatchItems > 20)
             {
                 ResultTable = PrintFunctions.PrintResults(new Thickness(48, 20, 48, 0), ref NextRow, 20);
-                PrintedPages = 20;
+                PrintedRows = 20;
             }
             else
             {
                 ResultTable = PrintFunctions.PrintResults(new Thickness(48, 20, 48, 0), ref NextRow, NumberOfBatchItems);
-                PrintedPages = NumberOfBatchItems;
+                PrintedRows = NumberOfBatchItems;
             }
             Grid.SetRow(ResultTable, 2);
             data1.Children.Add(ResultTable);
@@ -215,7 +215,7 @@ namespace elvito
 
             // date and signatureGrid exist once and can have only one parent, so they go on
             // whichever page is last.
-            if (NumberOfBatchItems == PrintedPages)
+            if (NumberOfBatchItems == PrintedRows)
             {
                 firstFixedPage.Children.Add(date);
                 firstFixedPage.Children.Add(signatureGrid);
@@ -227,12 +227,12 @@ namespace elvito
             //Adding my first page to document.
             fixedDocument.Pages.Add(pageContent1);
 
-            while (NumberOfBatchItems > PrintedPages)
+            while (NumberOfBatchItems > PrintedRows)
             {
-                FixedPage firstFixedPage2 = new FixedPage();
+                FixedPage nextFixedPage = new FixedPage();
 
-                firstFixedPage2.Width = fixedDocument.DocumentPaginator.PageSize.Width;
-                firstFixedPage2.Height = fixedDocument.DocumentPaginator.PageSize.Height;
+                nextFixedPage.Width = fixedDocument.DocumentPaginator.PageSize.Width;
+                nextFixedPage.Height = fixedDocument.DocumentPaginator.PageSize.Height;
 
                 // Each page gets new logo, line and footer instances for the same reason. Idx is
                 // the page number in the footer.
@@ -246,34 +246,34 @@ namespace elvito
                 //Bottom texts initialization
                 BottomTextGrid = PrintFunctions.PrintBottomTexts(VALVIVELFileNameOnly, Idx, NumOfPages, false);
 
-                //First page
-                firstFixedPage2.Children.Add(image);
-                firstFixedPage2.Children.Add(rectangle);
-                firstFixedPage2.Children.Add(BottomTextGrid);
+                //Next page
+                nextFixedPage.Children.Add(image);
+                nextFixedPage.Children.Add(rectangle);
+                nextFixedPage.Children.Add(BottomTextGrid);
 
 
-                if ((NumberOfBatchItems - PrintedPages) > 50)
+                if ((NumberOfBatchItems - PrintedRows) > 50)
                 {
                     // Later pages start the table 90 units down instead of 20, since there is no
                     // title or chart above it.
                     ResultTable = PrintFunctions.PrintResults(new Thickness(48, 90, 48, 0), ref NextRow, 50);
-                    PrintedPages = PrintedPages + 50;
-                    firstFixedPage2.Children.Add(ResultTable);
+                    PrintedRows = PrintedRows + 50;
+                    nextFixedPage.Children.Add(ResultTable);
                 }
                 else
                 {
-                    ResultTable = PrintFunctions.PrintResults(new Thickness(48, 90, 48, 0), ref NextRow, NumberOfBatchItems - PrintedPages);
-                    PrintedPages = NumberOfBatchItems;
+                    ResultTable = PrintFunctions.PrintResults(new Thickness(48, 90, 48, 0), ref NextRow, NumberOfBatchItems - PrintedRows);
+                    PrintedRows = NumberOfBatchItems;
 
-                    firstFixedPage2.Children.Add(ResultTable);
-                    firstFixedPage2.Children.Add(date);
-                    firstFixedPage2.Children.Add(signatureGrid);
+                    nextFixedPage.Children.Add(ResultTable);
+                    nextFixedPage.Children.Add(date);
+                    nextFixedPage.Children.Add(signatureGrid);
                 }
 
-                //Adding my first page to Pagecontent class.
+                //Adding this page to Pagecontent class.
                 PageContent pageContent2 = new PageContent();
-                ((IAddChild)pageContent2).AddChild(firstFixedPage2);
-                //Adding my first page to document.
+                ((IAddChild)pageContent2).AddChild(nextFixedPage);
+                //Adding this page to document.
                 fixedDocument.Pages.Add(pageContent2);
             }
             pd.PrintDocument(fixedDocument.DocumentPaginator, "VALVIVEL_Test_Report");
@@ -846,18 +846,18 @@ namespace elvito
                         // overlay fits the largest one.
                         if (ymaxTemp1 > axis1.MaxValue)
                             axis1.MaxValue = ymaxTemp1;
-                        double lowerTemp1 = 0;
+                        double upperTemp1 = 0;
                         try
                         {
                             // A positive upper limit replaces the candidate. Together with the
                             // check above, the axis reaches at least both the peak-based top and
                             // that limit. A limit that fails to parse stays 0 and is ignored.
-                            lowerTemp1 = double.Parse(_Measures[i].upper, System.Globalization.CultureInfo.InvariantCulture);
+                            upperTemp1 = double.Parse(_Measures[i].upper, System.Globalization.CultureInfo.InvariantCulture);
                         }
                         catch { }
-                        if (lowerTemp1 > 0)
+                        if (upperTemp1 > 0)
                         {
-                            ymaxTemp1 = lowerTemp1;
+                            ymaxTemp1 = upperTemp1;
                         }
                         if (ymaxTemp1 > axis1.MaxValue)
                             axis1.MaxValue = ymaxTemp1;
